@@ -286,7 +286,7 @@ namespace Master_Builder
             motionTracking.CameraFramesChanged += new MotionTracking.Camera.CameraFramesChangedHandler(OnFramesPositionUpdated);
             motionTracking.CameraFramesLost += new MotionTracking.Camera.CameraFramesLostHandler(OnFramesDiodeLost);
             //for 640 x 480, it's ResolutionWidth.W640, ResolutionHeight.H480
-            headTracking = new MotionTracking.HeadTracking(0.7679448708775052, ResolutionWidth.W1024, ResolutionHeight.H768, new Point3DF(-0.345f, 0f, 0f), new Point3DF(0.345f, 0f, 0f));
+            headTracking = new MotionTracking.HeadTracking(0.7679448708775052, ResolutionWidth._1024, ResolutionHeight._768, new Point3DF(-0.345f, 0f, 0f), new Point3DF(0.345f, 0f, 0f));
         }
 
         public void InitializeDevice()
@@ -483,13 +483,13 @@ namespace Master_Builder
             }
             else if (e.KeyCode == Keys.C)
             {
-                sceneManager.addStone(0, 0, 0, .5f);
-                selectObject(new ObjectID(0, sceneManager.listCuboids[0].Count - 1));
+                if (sceneManager.addStone(0, 0, 0, .5f))
+                    selectObject(new ObjectID(0, sceneManager.listCuboids[0].Count - 1));
             }
             else if (e.KeyCode == Keys.P)
             {
-                sceneManager.addPilar(0, .1f, 0, .8f, 2);
-                selectObject(new ObjectID(1, sceneManager.listCuboids[1].Count - 1));
+                if (sceneManager.addPilar(0, .1f, 0, .8f, 2))
+                    selectObject(new ObjectID(1, sceneManager.listCuboids[1].Count - 1));
             }
             else if (e.KeyCode == Keys.Tab)
             {
@@ -515,6 +515,13 @@ namespace Master_Builder
 
         private void WinForm_MouseMove(object sender, MouseEventArgs e)
         {
+            if (checkIfDrag())
+            {
+                newMouse.X = e.X;
+                newMouse.Y = e.Y;
+                processDrag(false);
+                updateScreen();
+            }
         }
 
         public void drawCursor()
@@ -858,7 +865,7 @@ namespace Master_Builder
         /// </summary>
         public void InitializeCamera()
         {
-            motionTracking = new MotionTracking.Camera(ResolutionWidth.W640, ResolutionHeight.H480, ResolutionWidth.W1024, ResolutionHeight.H768);
+            motionTracking = new MotionTracking.Camera(ResolutionWidth._640, ResolutionHeight._480, ResolutionWidth._1024, ResolutionHeight._768);
             motionTracking.Connect();
         }
 
