@@ -53,23 +53,16 @@ namespace Emgu.CV
 
     /// <summary>
     /// The camera, a device: it plays the image files (png, bmp, jpg) of the folder that the environment variable
-    /// CAPTURE_FRAMES names, in name order, one a frame; once they are played, or with no folder, it sees nothing.
+    /// CAPTURE_FRAMES names, in name order, one a frame, a file added to the folder while it plays included; once
+    /// they are played, or with no folder, it sees nothing.
     /// </summary>
     public class Capture : IDisposable
     {
         private static readonly string[] IMAGE_EXTENSIONS = { ".png", ".bmp", ".jpg", ".jpeg" };
 
-        private Queue<string> frames = new Queue<string>();
+        private readonly string folder = Environment.GetEnvironmentVariable("CAPTURE_FRAMES");
+        private string lastPlayed = "";
         private int width = 640, height = 480;
-
-        public Capture()
-        {
-            string folder = Environment.GetEnvironmentVariable("CAPTURE_FRAMES");
-            if (!string.IsNullOrEmpty(folder) && Directory.Exists(folder))
-                frames = new Queue<string>(Directory.GetFiles(folder)
-                    .Where(f => IMAGE_EXTENSIONS.Contains(Path.GetExtension(f).ToLowerInvariant()))
-                    .OrderBy(f => f, StringComparer.Ordinal));
-        }
 
         public void SetCaptureProperty(CAP_PROP property, double value)
         {
@@ -82,9 +75,13 @@ namespace Emgu.CV
         public Image<Gray, byte> QueryGrayFrame()
         {
             Image<Gray, byte> frame = new Image<Gray, byte>(width, height);
-            if (frames.Count == 0)
+            string next = string.IsNullOrEmpty(folder) || !Directory.Exists(folder) ? null : Directory.GetFiles(folder)
+                .Where(f => IMAGE_EXTENSIONS.Contains(Path.GetExtension(f).ToLowerInvariant()) && string.CompareOrdinal(f, lastPlayed) > 0)
+                .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+            if (next == null)
                 return frame;
-            using (Bitmap file = new Bitmap(frames.Dequeue()))
+            lastPlayed = next;
+            using (Bitmap file = new Bitmap(next))
             using (Bitmap scaled = new Bitmap(file, width, height))
             {
                 BitmapData bits = scaled.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
@@ -102,7 +99,6 @@ namespace Emgu.CV
 
         public void Dispose()
         {
-            frames.Clear();
         }
     }
 }

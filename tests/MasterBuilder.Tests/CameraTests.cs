@@ -47,5 +47,79 @@ namespace MasterBuilder.Tests
             Assert.Equal("lost2 A lost1 found1 B", sequence);
             Assert.Equal(new Size(640, 480), debugImage.Size);
         }
+    
+        [Fact]
+        public void GlassesAreToldFromTwoFingersByTheirSpacing()
+        {
+            string folder = Frames.Folder(Frames.Repeat(12, Frames.Diode(300, 200), Frames.Diode(340, 200)),
+                Frames.Repeat(12, Frames.Diode(200, 200), Frames.Diode(700, 200)));
+            List<string> events = new List<string>();
+            using (Camera camera = Connect(folder))
+            {
+                camera.CameraFramesChanged += (s, e) => { lock (events) events.Add("glasses" + e.FramesDiodesPositionList.Count); };
+                camera.CameraFramesLost += (s, e) => { lock (events) events.Add("glasses lost"); };
+                camera.CameraFingerChanged += (s, e) =>
+                {
+                    lock (events)
+                        if (Near(e.DiodesPositionList[0], 200, 200) && Near(e.DiodesPositionList[1], 700, 200))
+                            events.Add("fingers");
+                        else if (Near(e.DiodesPositionList[0], 340, 200) && Near(e.DiodesPositionList[1], 300, 200))
+                            events.Add("close fingers");
+                };
+                camera.TrackInfraredDiodes();
+                Assert.True(Game.Pump(() => { lock (events) return events.Contains("fingers"); }));
+
+                camera.MinWidthBetweenDiodes = 3;
+                Frames.Add(folder, Frames.Repeat(12, Frames.Diode(300, 200), Frames.Diode(340, 200)));
+                Assert.True(Game.Pump(() => { lock (events) return events.Contains("close fingers"); }));
+            }
+            Assert.Equal("glasses2 glasses lost fingers close fingers", string.Join(" ", events.Distinct()));
+        }
+
+        [Fact]
+        public void MirroredAxesScreenSizeAndFramesBeforeLossTakeEffect()
+        {
+            string folder = Frames.Folder(Frames.Repeat(6, Frames.Diode(300, 200)), Frames.Repeat(6));
+            List<string> events = new List<string>();
+            using (Camera camera = new Camera(ResolutionWidth._640, ResolutionHeight._480, ResolutionWidth._800, ResolutionHeight._600))
+            {
+                Environment.SetEnvironmentVariable("CAPTURE_FRAMES", folder);
+                camera.InverseXAxisState = true;
+                camera.InverseYAxisState = true;
+                camera.NbFramesLostDiode = 3;
+                camera.Connect();
+                camera.CameraFingerChanged += (s, e) => { lock (events) events.Add(Near(e.DiodesPositionList[0], 566, 417) ? "seen" : "other"); };
+                camera.CameraFingerDebugChanged += (s, e) => { lock (events) events.Add("frame"); };
+                camera.CameraFingerLost += (s, e) => { lock (events) events.Add("lost" + e.DiodeLostId); };
+                camera.TrackInfraredDiodes();
+                Assert.True(Game.Pump(() => { lock (events) return events.Contains("seen") && events.LastIndexOf("lost1") > events.IndexOf("seen"); }));
+            }
+            // 2 frames before the glasses count as lost, 4 followed, then lost on the 3rd blank frame.
+            Assert.Equal(8, events.GetRange(0, events.IndexOf("lost1")).Count(e => e == "frame"));
+        }
+
+        [Fact]
+        public void SpacingSettingsAreClamped()
+        {
+            using (Camera camera = new Camera())
+            {
+                camera.MinWidthBetweenDiodes = 0;
+                Assert.Equal(1, camera.MinWidthBetweenDiodes, 6);
+                camera.MinHeightBetweenDiodes = 150;
+                Assert.Equal(99, camera.MinHeightBetweenDiodes, 6);
+                camera.MinHeightBetweenDiodes = 40;
+                Assert.Equal(40, camera.MinHeightBetweenDiodes, 6);
+            }
+            HeadTracking head = new HeadTracking();
+            head.MaxWidthBetweenFramesLeds = 150;
+            Assert.Equal(99, head.MaxWidthBetweenFramesLeds, 6);
+            head.MaxHeightBetweenFramesLeds = -5;
+            Assert.Equal(1, head.MaxHeightBetweenFramesLeds, 6);
+            head.MinWidthBetweenFramesLeds = 20;
+            Assert.Equal(20, head.MinWidthBetweenFramesLeds, 6);
+            head.WiiMoteCameraFieldOfVision = 1;
+            head.WiiMoteCameraFieldOfVision = 7;
+            Assert.Equal(1, head.WiiMoteCameraFieldOfVision);
+        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Linq;
 
 namespace MasterBuilder.Tests
 {
@@ -19,14 +18,20 @@ namespace MasterBuilder.Tests
             return new Point((int)Math.Round(x / 1.6) - 5, (int)Math.Round((768 - y) / 1.6) - 16);
         }
 
-        /// <summary>
-        /// Writes each frame, with a diode at each of its corners, repeated count times.
-        /// </summary>
         public static string Folder(params Tuple<int, Point[]>[] frames)
         {
             string folder = Path.Combine(Path.GetTempPath(), "frames-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            int n = 0;
+            Add(folder, frames);
+            return folder;
+        }
+
+        /// <summary>
+        /// Adds each frame after those of the folder, with a diode at each of its corners, repeated count times.
+        /// </summary>
+        public static void Add(string folder, params Tuple<int, Point[]>[] frames)
+        {
+            int n = Directory.GetFiles(folder).Length;
             foreach (Tuple<int, Point[]> frame in frames)
                 using (Bitmap image = new Bitmap(640, 480))
                 {
@@ -36,10 +41,13 @@ namespace MasterBuilder.Tests
                         foreach (Point diode in frame.Item2)
                             g.FillRectangle(Brushes.White, diode.X, diode.Y, 10, 10);
                     }
-                    for (int i = 0; i < frame.Item1; i++)
-                        image.Save(Path.Combine(folder, string.Format("{0:D5}.png", n++)), ImageFormat.Png);
+                    for (int i = 0; i < frame.Item1; i++, n++)
+                    {
+                        string file = Path.Combine(folder, string.Format("{0:D5}", n));
+                        image.Save(file, ImageFormat.Png);
+                        File.Move(file, file + ".png");
+                    }
                 }
-            return folder;
         }
 
         public static Tuple<int, Point[]> Repeat(int count, params Point[] diodes)
