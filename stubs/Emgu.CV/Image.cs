@@ -39,13 +39,16 @@ namespace Emgu.CV
         public void _Flip(FLIP flipType)
         {
             byte[] source = (byte[])data.Clone();
+            int stride = width * channels;
             for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                {
-                    int sx = flipType == FLIP.HORIZONTAL ? width - 1 - x : x;
-                    int sy = flipType == FLIP.VERTICAL ? height - 1 - y : y;
-                    Array.Copy(source, (sy * width + sx) * channels, data, (y * width + x) * channels, channels);
-                }
+            {
+                if (flipType == FLIP.VERTICAL)
+                    Array.Copy(source, (height - 1 - y) * stride, data, y * stride, stride);
+                else
+                    for (int x = 0; x < width; x++)
+                        for (int c = 0; c < channels; c++)
+                            data[y * stride + x * channels + c] = source[y * stride + (width - 1 - x) * channels + c];
+            }
         }
 
         public Image<TColor, TDepth> Flip(FLIP flipType)
@@ -78,33 +81,28 @@ namespace Emgu.CV
         private Image<TColor, TDepth> Morphology(int iterations, bool erode)
         {
             Image<TColor, TDepth> result = Copy();
-            for (int n = 0; n < iterations; n++)
-                for (int pass = 0; pass < 2; pass++)
-                {
-                    byte[] source = (byte[])result.data.Clone();
-                    int step = pass == 0 ? channels : width * channels;
-                    for (int y = 0; y < height; y++)
-                        for (int x = 0; x < width; x++)
-                        {
-                            int along = pass == 0 ? x : y, length = pass == 0 ? width : height;
-                            for (int c = 0; c < channels; c++)
-                            {
-                                int i = (y * width + x) * channels + c;
-                                byte v = source[i];
-                                if (along > 0) v = erode ? Math.Min(v, source[i - step]) : Math.Max(v, source[i - step]);
-                                if (along < length - 1) v = erode ? Math.Min(v, source[i + step]) : Math.Max(v, source[i + step]);
-                                result.data[i] = v;
-                            }
-                        }
-                }
+            byte[] source = new byte[data.Length];
+            for (int pass = 0; pass < 2 * iterations; pass++)
+            {
+                Array.Copy(result.data, source, source.Length);
+                MorphologyPass(source, result.data, pass % 2 == 0 ? width : height, pass % 2 == 0 ? height : width,
+                    pass % 2 == 0 ? channels : width * channels, pass % 2 == 0 ? width * channels : channels, channels, erode);
+            }
             return result;
         }
 
-        private int At(int x, int y)
+        // Along each line of `length` samples `step` apart (lines `lineStep` apart), the minimum or maximum of each sample and its two neighbours.
+        private static void MorphologyPass(byte[] source, byte[] target, int length, int lines, int step, int lineStep, int channels, bool erode)
         {
-            x = Math.Max(0, Math.Min(width - 1, x));
-            y = Math.Max(0, Math.Min(height - 1, y));
-            return data[(y * width + x) * channels];
+            for (int line = 0; line < lines; line++)
+                for (int c = 0; c < channels; c++)
+                    for (int k = 0, i = line * lineStep + c; k < length; k++, i += step)
+                    {
+                        int v = source[i];
+                        if (k > 0 && (source[i - step] < v) == erode) v = source[i - step];
+                        if (k < length - 1 && (source[i + step] < v) == erode) v = source[i + step];
+                        target[i] = (byte)v;
+                    }
         }
 
         /// <summary>
@@ -117,13 +115,18 @@ namespace Emgu.CV
             if (low > high) { double swap = low; low = high; high = swap; }
             int[] gx = new int[width * height], gy = new int[width * height], magnitude = new int[width * height];
             for (int y = 0; y < height; y++)
+            {
+                int above = Math.Max(y - 1, 0) * width, row = y * width, below = Math.Min(y + 1, height - 1) * width;
                 for (int x = 0; x < width; x++)
                 {
-                    int i = y * width + x;
-                    gx[i] = At(x + 1, y - 1) + 2 * At(x + 1, y) + At(x + 1, y + 1) - At(x - 1, y - 1) - 2 * At(x - 1, y) - At(x - 1, y + 1);
-                    gy[i] = At(x - 1, y + 1) + 2 * At(x, y + 1) + At(x + 1, y + 1) - At(x - 1, y - 1) - 2 * At(x, y - 1) - At(x + 1, y - 1);
+                    int left = Math.Max(x - 1, 0), right = Math.Min(x + 1, width - 1), i = row + x;
+                    int topLeft = data[(above + left) * channels], top = data[(above + x) * channels], topRight = data[(above + right) * channels];
+                    int bottomLeft = data[(below + left) * channels], bottom = data[(below + x) * channels], bottomRight = data[(below + right) * channels];
+                    gx[i] = topRight + 2 * data[(row + right) * channels] + bottomRight - topLeft - 2 * data[(row + left) * channels] - bottomLeft;
+                    gy[i] = bottomLeft + 2 * bottom + bottomRight - topLeft - 2 * top - topRight;
                     magnitude[i] = Math.Abs(gx[i]) + Math.Abs(gy[i]);
                 }
+            }
 
             Image<Gray, TDepth> edges = new Image<Gray, TDepth>(width, height);
             byte[] state = new byte[width * height]; // 1: may link, 2: edge

@@ -324,7 +324,7 @@ namespace Microsoft.DirectX.Direct3D
 
         public int DrawText(Sprite sprite, string text, Rectangle rect, DrawTextFormat format, Color color)
         {
-            using (StringFormat layout = new StringFormat())
+            using (StringFormat layout = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip))
             using (SolidBrush brush = new SolidBrush(color))
             {
                 if ((format & DrawTextFormat.Center) != 0)
