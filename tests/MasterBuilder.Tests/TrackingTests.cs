@@ -26,6 +26,13 @@ namespace MasterBuilder.Tests
             return Environment.GetEnvironmentVariable("CAPTURE_FRAMES");
         }
 
+        // Holds the first diode on a button for the selection time, then shows a second diode at one place, then at another.
+        private static void HoldWithSecond(int x, int y, int secondX, int secondY, int thenX, int thenY)
+        {
+            Frames.Add(Folder(), Frames.Repeat(30, Frames.Diode(x, y)), Frames.Repeat(5, Frames.Diode(x, y), Frames.Diode(secondX, secondY)),
+                Frames.Repeat(5, Frames.Diode(x, y), Frames.Diode(thenX, thenY)));
+        }
+
         [Fact]
         public void HoldingAddStonePlacesOneWhereTheDiodeIsLost()
         {
@@ -69,9 +76,7 @@ namespace MasterBuilder.Tests
                 Cuboid pilar = game.Scene.listCuboids[SceneManager.TYPE_PILAR][0];
                 game.Down(247, 648);
                 game.Up(247, 648);
-                Frames.Add(Folder(), Frames.Repeat(30, Frames.Diode(BUTTON_2_X, BUTTON_Y)),
-                    Frames.Repeat(5, Frames.Diode(BUTTON_2_X, BUTTON_Y), Frames.Diode(200, 500)),
-                    Frames.Repeat(5, Frames.Diode(BUTTON_2_X, BUTTON_Y), Frames.Diode(200, 400)));
+                HoldWithSecond(BUTTON_2_X, BUTTON_Y, 200, 500, 200, 400);
                 Assert.True(Game.Pump(() => game.Form.CursorState == WinForm.DRAG_STRETCH_PILAR));
                 Assert.True(Game.Pump(() => pilar.SizeY > 2.9f));
             }
@@ -90,9 +95,7 @@ namespace MasterBuilder.Tests
                 game.Settle();
                 game.Down(247, 648);
                 game.Up(247, 648);
-                Frames.Add(Folder(), Frames.Repeat(30, Frames.Diode(BUTTON_2_X, BUTTON_Y)),
-                    Frames.Repeat(5, Frames.Diode(BUTTON_2_X, BUTTON_Y), Frames.Diode(200, 500)),
-                    Frames.Repeat(5, Frames.Diode(BUTTON_2_X, BUTTON_Y), Frames.Diode(150, 400)));
+                HoldWithSecond(BUTTON_2_X, BUTTON_Y, 200, 500, 150, 400);
                 Assert.True(Game.Pump(() => game.Form.CursorState == WinForm.DRAG_STRETCH_FLOOR));
                 Assert.True(Game.Pump(() => floor.SizeZ > 2.9f));
                 Assert.Equal(2.5f, floor.SizeX, 1);
@@ -106,9 +109,8 @@ namespace MasterBuilder.Tests
             {
                 game.Down(247, 678);
                 game.Up(247, 678);
-                Frames.Add(Folder(), Frames.Repeat(30, Frames.Diode(BUTTON_1_X, BUTTON_Y)),
-                    Frames.Repeat(5, Frames.Diode(BUTTON_1_X, BUTTON_Y), Frames.Diode(177, 400)),
-                    Frames.Repeat(5, Frames.Diode(BUTTON_1_X, BUTTON_Y), Frames.Diode(127, 400)), Frames.Repeat(12));
+                HoldWithSecond(BUTTON_1_X, BUTTON_Y, 177, 400, 127, 400);
+                Frames.Add(Folder(), Frames.Repeat(12));
                 Assert.True(Game.Pump(() => game.Form.popup.Active));
                 Assert.True(Game.Pump(() => game.Form.popup.Text == "Selection Time :\n0.8 seconds"));
                 Assert.True(Game.Pump(() => !game.Form.popup.Active));
