@@ -562,7 +562,8 @@ namespace MotionTracking
                 if (diode1CptLost < nbFramesLostDiode || diode2CptLost < nbFramesLostDiode)
                     this.RaiseCameraFingerChangedEvent(new OnCameraFingerChangedEventArgs(diodesPositionTemp));
 
-                this.RaiseCameraFingerChangedEvent(new OnCameraFingerChangedDebugEventArgs(finalImage, diodesPositionTemp));
+                if (CameraFingerDebugChanged != null)
+                    this.RaiseCameraFingerChangedEvent(new OnCameraFingerChangedDebugEventArgs(finalImage, diodesPositionTemp));
 
                 Thread.Sleep(41); //Framerate de de 24 FPS.
             }
