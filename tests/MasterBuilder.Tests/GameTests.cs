@@ -109,6 +109,14 @@ namespace MasterBuilder.Tests
                 Assert.False(game.Scene.BoolNewCuboidPlace);
                 game.Up(512, 300);
                 Assert.Single(game.Scene.listCuboids[SceneManager.TYPE_STONE]);
+                game.Down(BUTTON_2_X, BUTTON_Y);
+                game.Move(512, 300);
+                game.Move(112, 300);
+                Assert.False(game.Scene.BoolNewCuboidPlace);
+                game.Up(112, 300);
+                Assert.Empty(game.Scene.listCuboids[SceneManager.TYPE_PILAR]);
+                game.Key(Keys.D);
+                Assert.Equal(0, game.Scene.ActiveObject.Type);
 
                 game.Down(BUTTON_3_X, BUTTON_Y);
                 game.Move(300, 400);

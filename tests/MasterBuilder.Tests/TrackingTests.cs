@@ -98,7 +98,10 @@ namespace MasterBuilder.Tests
                 HoldWithSecond(BUTTON_2_X, BUTTON_Y, 200, 500, 150, 400);
                 Assert.True(Game.Pump(() => game.Form.CursorState == WinForm.DRAG_STRETCH_FLOOR));
                 Assert.True(Game.Pump(() => floor.SizeZ > 2.9f));
+                Frames.Add(Folder(), Frames.Repeat(12));
+                Assert.True(Game.Pump(() => game.Form.CursorState != WinForm.DRAG_STRETCH_FLOOR));
                 Assert.Equal(2.5f, floor.SizeX, 1);
+                Assert.Equal(3f, floor.SizeZ, 1);
             }
         }
 

@@ -767,6 +767,7 @@ namespace Master_Builder
                         stretchLevelY = newMouse.Y;
                     }
                     formerDeltaX = newDragX;
+                    formerDeltaY = newDragY;
                 }
                 else if (cursorState == DRAG_STRETCH_PILAR && twoFingers == true)
                 {
@@ -1041,25 +1042,29 @@ namespace Master_Builder
                     switch (cursorState)
                     {
                         case DRAG_ADD_STONE:
-                            sceneManager.addStone(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX);
+                            if (!sceneManager.addStone(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX))
+                                break;
                             sceneManager.ActiveObject.Index = sceneManager.listCuboids[0].Count - 1;
                             sceneManager.ActiveObject.Type = 0;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         case DRAG_ADD_PILAR:
-                            sceneManager.addPilar(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY);
+                            if (!sceneManager.addPilar(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY))
+                                break;
                             sceneManager.ActiveObject.Index = sceneManager.listCuboids[1].Count - 1;
                             sceneManager.ActiveObject.Type = 1;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         case DRAG_ADD_FLOOR:
-                            sceneManager.addFloor(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY, sceneManager.NewCuboidPlace.SizeZ);
+                            if (!sceneManager.addFloor(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY, sceneManager.NewCuboidPlace.SizeZ))
+                                break;
                             sceneManager.ActiveObject.Index = sceneManager.listCuboids[2].Count - 1;
                             sceneManager.ActiveObject.Type = 2;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         case DRAG_ADD_STAIR:
-                            sceneManager.addStair(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY, sceneManager.NewCuboidPlace.SizeZ);
+                            if (!sceneManager.addStair(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY, sceneManager.NewCuboidPlace.SizeZ))
+                                break;
                             sceneManager.ActiveObject.Index = sceneManager.listCuboids[3].Count - 1;
                             sceneManager.ActiveObject.Type = 3;
                             menu.selection(sceneManager.ActiveObject);
