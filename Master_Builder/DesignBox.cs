@@ -49,7 +49,7 @@ namespace Master_Builder
             imageV = v + 30.0f;
             aleftU = imageU;
             aleftV = imageV + SIZE_IMAGE_V + 5f;
-            arightU = imageU + SIZE_IMAGE_U - 20f;
+            arightU = imageU + SIZE_IMAGE_U - SIZE_ARROW_U;
             arightV = imageV + SIZE_IMAGE_V + 5f;
             texDesignBox = texDB.dicTextures[TextureDataBase.TEX_DESIGN_BOX];
             texImageLevel = new Microsoft.DirectX.Direct3D.Texture[NB_DESIGN_LEVEL];
@@ -78,15 +78,15 @@ namespace Master_Builder
             if (mouseU > u && mouseU < u + SIZE_BOX_U && mouseV > v && mouseV < v + SIZE_BOX_V)
             {
                 if (mouseU > aleftU && mouseU < aleftU + SIZE_ARROW_U && mouseV > aleftV && mouseV < aleftV + SIZE_ARROW_V)
-                    return 403;
+                    return Menu.DESIGN_BOX_ARROW_LEFT;
                 else
                     if (mouseU > arightU && mouseU < arightU + SIZE_ARROW_U && mouseV > arightV && mouseV < arightV + SIZE_ARROW_V)
-                        return 404;
+                        return Menu.DESIGN_BOX_ARROW_RIGHT;
                     else
-                        return 400;
+                        return Menu.NOT_ON_MENU;
             }
             else
-                return 400;
+                return Menu.NOT_ON_MENU;
         }
 
         public bool checkMouseOnDesignBox(int mouseU, int mouseV)
@@ -102,7 +102,7 @@ namespace Master_Builder
         {
             switch (action)
             {
-                case 403:
+                case Menu.DESIGN_BOX_ARROW_LEFT:
                     {
                         if (designLevel == 0)
                             designLevel = 2;
@@ -110,7 +110,7 @@ namespace Master_Builder
                             designLevel--;
                         break;
                     }
-                case 404:
+                case Menu.DESIGN_BOX_ARROW_RIGHT:
                     {
                         if (designLevel == 2)
                             designLevel = 0;

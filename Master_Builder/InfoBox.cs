@@ -37,7 +37,7 @@ namespace Master_Builder
 	    u = wf.Width * POS_BOX_U - 100;
 	    v = wf.Height * POS_BOX_V - 100;
 
-            texInfoBox = texDB.dicTextures[600];
+            texInfoBox = texDB.dicTextures[TextureDataBase.TEX_DESIGN_BOX];
 
 	    font = new Microsoft.DirectX.Direct3D.Font(
 		device,
@@ -115,7 +115,7 @@ namespace Master_Builder
 	    sprite.Dispose();
 	}
 
-	public bool checkMouseOnDesignBox(int mouseU, int mouseV)
+	public bool checkMouseOnInfoBox(int mouseU, int mouseV)
         {   
 	    if(mouseU < u || mouseU > u + SIZE_BOX_U) return false;
 

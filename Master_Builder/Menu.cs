@@ -82,13 +82,13 @@ namespace Master_Builder
             sizeV = SIZE_MENU_V;
 
             // initialisation du menu
-            u = wf.Bounds.Width * 0.5f - 375;
+            u = wf.Bounds.Width * POS_MENU_U - 375;
             v = wf.Bounds.Height * POS_MENU_V - 75;
 
             // initialisation du tableau de tab
-            menuTabs = new MenuTab[3];
+            menuTabs = new MenuTab[NB_TAB];
 
-            imageMenu = texDB.dicTextures[BUTTON_DELETE];
+            imageMenu = texDB.dicTextures[TextureDataBase.TEX_MENU];
 
 
             // les boutons des menus sont initialises ici
@@ -98,9 +98,9 @@ namespace Master_Builder
             nameArray.Add(TAB_OPTIONS);
 
             List<Texture> textureArray = new List<Texture>();
-            textureArray.Add(texDB.dicTextures[BUTTON_STRETCH_PILAR]);
-            textureArray.Add(texDB.dicTextures[BUTTON_ADD_STONE  +104]);
-            textureArray.Add(texDB.dicTextures[BUTTON_ADD_STONE  +105]);
+            textureArray.Add(texDB.dicTextures[TextureDataBase.TEX_TAB_CONSTRUCTION]);
+            textureArray.Add(texDB.dicTextures[TextureDataBase.TEX_TAB_HANDLING]);
+            textureArray.Add(texDB.dicTextures[TextureDataBase.TEX_TAB_OPTIONS]);
 
             // initialise the the tab button of the menu
             menuButtons = new MenuButton[NB_TAB];
@@ -113,10 +113,10 @@ namespace Master_Builder
             MenuButton[] constructionButtons = new MenuButton[NB_BUTTONS_CONSTRUCTION];
 
             // construction a l'interieur du bouton
-            constructionButtons[0] = new MenuButton(BUTTON_ADD_STONE, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[BUTTON_TIMESPAN_SETTING]);
-            constructionButtons[1] = new MenuButton(BUTTON_ADD_PILAR, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[BUTTON_HEAD_TRACKING_ON]);
-            constructionButtons[2] = new MenuButton(BUTTON_ADD_FLOOR, u + 200 + 2 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[BUTTON_HEAD_TRACKING_OFF]);
-            constructionButtons[3] = new MenuButton(BUTTON_ADD_STAIR, u + 200 + 3 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[BUTTON_EXIT]);
+            constructionButtons[0] = new MenuButton(BUTTON_ADD_STONE, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_ADD_STONE]);
+            constructionButtons[1] = new MenuButton(BUTTON_ADD_PILAR, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_ADD_PILAR]);
+            constructionButtons[2] = new MenuButton(BUTTON_ADD_FLOOR, u + 200 + 2 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_ADD_FLOOR]);
+            constructionButtons[3] = new MenuButton(BUTTON_ADD_STAIR, u + 200 + 3 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_ADD_STAIR]);
 
 
             // contenu du premier menu
@@ -127,10 +127,10 @@ namespace Master_Builder
             MenuButton[] handlingButtons = new MenuButton[NB_BUTTONS_HANDLING];
 
             // construction a l'interieur du bouton
-            handlingButtons[0] = new MenuButton(BUTTON_DELETE, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[NOT_ON_MENU]);
-            handlingButtons[1] = new MenuButton(BUTTON_DELETE_INACTIVE, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[ON_MENU]);
-            handlingButtons[2] = new MenuButton(BUTTON_STRETCH_FLOOR, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[DESIGN_BOX_ARROW_LEFT]);
-            handlingButtons[3] = new MenuButton(BUTTON_STRETCH_PILAR, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[ON_DESIGN_BOX]);
+            handlingButtons[0] = new MenuButton(BUTTON_DELETE, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_DELETE]);
+            handlingButtons[1] = new MenuButton(BUTTON_DELETE_INACTIVE, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_DELETE_INACTIVE]);
+            handlingButtons[2] = new MenuButton(BUTTON_STRETCH_FLOOR, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_STRETCH_FLOOR]);
+            handlingButtons[3] = new MenuButton(BUTTON_STRETCH_PILAR, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_STRETCH_PILAR]);
 
 
             // contenu du deuxieme menu
@@ -141,17 +141,17 @@ namespace Master_Builder
             MenuButton[] optionsButtons = new MenuButton[NB_BUTTONS_OPTIONS];
 
             // construction a l'interieur du bouton
-            optionsButtons[0] = new MenuButton(BUTTON_TIMESPAN_SETTING, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[502]);
-            optionsButtons[1] = new MenuButton(BUTTON_HEAD_TRACKING_ON, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[500]);
-            optionsButtons[2] = new MenuButton(BUTTON_HEAD_TRACKING_OFF, u + 200 + 2 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V,texDB.dicTextures[501]);
-            optionsButtons[3] = new MenuButton(BUTTON_EXIT, u + 200 + 3 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[503]);
+            optionsButtons[0] = new MenuButton(BUTTON_TIMESPAN_SETTING, u + 200 + 0 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_TIMESPAN_SETTING]);
+            optionsButtons[1] = new MenuButton(BUTTON_HEAD_TRACKING_ON, u + 200 + 1 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_HEAD_TRACKING_ACTIVATED]);
+            optionsButtons[2] = new MenuButton(BUTTON_HEAD_TRACKING_OFF, u + 200 + 2 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_HEAD_TRACKING_DESACTIVATED]);
+            optionsButtons[3] = new MenuButton(BUTTON_EXIT, u + 200 + 3 * MenuTab.SIZE_U, V + (sizeV - MenuButton.SIZE_V) / 2, MenuButton.SIZE_U, MenuButton.SIZE_V, texDB.dicTextures[TextureDataBase.TEX_BUTTON_EXIT]);
 
             // contenu du troisieme menu
             addTab(TAB_OPTIONS, TAB_OPTIONS, optionsButtons);
 
-            MenuButton.blackSelection = texDB.dicTextures[BUTTON_DELETE_INACTIVE];
-            MenuButton.redSelection = texDB.dicTextures[BUTTON_STRETCH_FLOOR];
-            MenuButton.buttonSelection = texDB.dicTextures[206];
+            MenuButton.blackSelection = texDB.dicTextures[TextureDataBase.TEX_BLACK_SELECTION_TAB];
+            MenuButton.redSelection = texDB.dicTextures[TextureDataBase.TEX_RED_SELECTION_TAB];
+            MenuButton.buttonSelection = texDB.dicTextures[TextureDataBase.TEX_SELECTION_BUTTON];
 
             // on cache certains boutons au demarrage
             menuTabs[TAB_HANDLING].MenuButtons[BUTTON_DELETE_INACTIVE-200].Visible = false;
@@ -303,7 +303,7 @@ namespace Master_Builder
                 case BUTTON_ADD_STONE: 
                     // selection du mode edition
                     deselection();
-                    winForm.CursorState = 0;
+                    winForm.CursorState = WinForm.DRAG_ADD_STONE;
 
                     // on selection l'element dans le menu
                     menuTabs[TAB_CONSTRUCTION].MenuButtons[BUTTON_ADD_STONE-100].Selected = true;
@@ -316,7 +316,7 @@ namespace Master_Builder
                 case BUTTON_ADD_PILAR:
                     // selection du mode edition
                     deselection();
-                    winForm.CursorState = 1;
+                    winForm.CursorState = WinForm.DRAG_ADD_PILAR;
 
                     // on selection l'element dans le menu
                     menuTabs[TAB_CONSTRUCTION].MenuButtons[BUTTON_ADD_PILAR-100].Selected = true;
@@ -329,7 +329,7 @@ namespace Master_Builder
                 case BUTTON_ADD_FLOOR: 
                     // selection du mode edition
                     deselection();
-                    winForm.CursorState = 2;
+                    winForm.CursorState = WinForm.DRAG_ADD_FLOOR;
 
                     // on selection l'element dans le menu
                     menuTabs[TAB_CONSTRUCTION].MenuButtons[BUTTON_ADD_FLOOR - 100].Selected = true;
@@ -342,7 +342,7 @@ namespace Master_Builder
                 case BUTTON_ADD_STAIR: 
                     // selection du mode edition
                     deselection();
-                    winForm.CursorState = 3;
+                    winForm.CursorState = WinForm.DRAG_ADD_STAIR;
 
                     // on selection l'element dans le menu
                     menuTabs[TAB_CONSTRUCTION].MenuButtons[BUTTON_ADD_STAIR-100].Selected = true;
@@ -363,14 +363,14 @@ namespace Master_Builder
                         // on delete l'element
                         sceneManager.deleteCuboid(sceneManager.ActiveObject);
                         winForm.deselectObject();
-                        winForm.CursorState = -103;
+                        winForm.CursorState = WinForm.DISACTIVATED;
 
                         winForm.ObjRelease = true;
 
                         // quand on supprime les elements, on doit prendre bien soin de virer les elements dans les listes de falling objects
                         if (sceneManager.FallingObjects.Count > 0)
                             sceneManager.FallingObjects.Clear();
-                        for (int i = 0; i < 4; i++)
+                        for (int i = 0; i < SceneManager.NB_TYPES; i++)
                         {
                             for (int j = 0; j < sceneManager.listCuboids[i].Count; j++)
                             {
@@ -390,7 +390,7 @@ namespace Master_Builder
                     menuTabs[TAB_HANDLING].MenuButtons[BUTTON_STRETCH_FLOOR - 200].Selected = true;
                     
                     // on selection l'ajustement de la dimension en X
-                    winForm.CursorState = 100;
+                    winForm.CursorState = WinForm.DRAG_STRETCH_FLOOR;
 
                     // on retire le dernier point de la souris
                     winForm.formerDeltaX = float.MaxValue;
@@ -410,7 +410,7 @@ namespace Master_Builder
                     menuTabs[TAB_HANDLING].MenuButtons[BUTTON_STRETCH_PILAR - 200].Selected = true;
 
 
-                    winForm.CursorState = 101;
+                    winForm.CursorState = WinForm.DRAG_STRETCH_PILAR;
 
                     // on retire le dernier point de la souris
                     winForm.formerDeltaY = float.MaxValue;
@@ -427,7 +427,7 @@ namespace Master_Builder
 
                     menuTabs[TAB_OPTIONS].MenuButtons[BUTTON_TIMESPAN_SETTING-300].Selected = true;
 
-                    winForm.CursorState = 102;
+                    winForm.CursorState = WinForm.SET_PARAMETER;
 
                     winForm.StretchLevelX = mouseU;
 
@@ -435,7 +435,7 @@ namespace Master_Builder
                     winForm.mouseDragNewCuboid = null;
   
                     // on nomme la fenetre de time setting
-                    winForm.popup.PopupType = 1;
+                    winForm.popup.PopupType = Popup.PARAMETER_SETTING;
                     winForm.popup.Active = true;
                     winForm.popup.Text = "Selection Time :\n" + winForm.selectSpan.Seconds
                         + "." + winForm.selectSpan.Milliseconds / 100 + " seconds";
@@ -451,8 +451,8 @@ namespace Master_Builder
                         winForm.DesactivateHeadtracking();
                     else
                         winForm.ActivateHeadtracking();
-                    MenuTabs[TAB_OPTIONS].MenuButtons[1].Visible = false;
-                    MenuTabs[TAB_OPTIONS].MenuButtons[2].Visible = true;
+                    MenuTabs[TAB_OPTIONS].MenuButtons[BUTTON_HEAD_TRACKING_ON-300].Visible = false;
+                    MenuTabs[TAB_OPTIONS].MenuButtons[BUTTON_HEAD_TRACKING_OFF-300].Visible = true;
                     break;
 
                 case BUTTON_HEAD_TRACKING_OFF:
@@ -461,17 +461,17 @@ namespace Master_Builder
                         winForm.DesactivateHeadtracking();
                     else
                         winForm.ActivateHeadtracking();
-                    MenuTabs[TAB_OPTIONS].MenuButtons[1].Visible = true;
-                    MenuTabs[TAB_OPTIONS].MenuButtons[2].Visible = false;
+                    MenuTabs[TAB_OPTIONS].MenuButtons[BUTTON_HEAD_TRACKING_ON-300].Visible = true;
+                    MenuTabs[TAB_OPTIONS].MenuButtons[BUTTON_HEAD_TRACKING_OFF-300].Visible = false;
                     break;
                 case BUTTON_EXIT:
                     menuTabs[TAB_OPTIONS].MenuButtons[BUTTON_EXIT-300].Selected = true;
 
-                    winForm.popup.PopupType = 0;
+                    winForm.popup.PopupType = Popup.YES_NO_POPUP;
                     winForm.popup.Active = true;
                     winForm.popup.Text = "You are about to exit\nthis application. Continue ?";
 
-                    winForm.CursorState = 103;
+                    winForm.CursorState = WinForm.ANSWER_POPUP;
                     break;
 
             }
@@ -489,12 +489,12 @@ namespace Master_Builder
             menuTabs[TAB_HANDLING].MenuButtons[BUTTON_DELETE - 200].Visible = true;
             menuTabs[TAB_HANDLING].MenuButtons[BUTTON_DELETE_INACTIVE - 200].Visible = false;
 
-            if (selected.Type == 2)
+            if (selected.Type == SceneManager.TYPE_FLOOR)
                 menuTabs[TAB_HANDLING].MenuButtons[BUTTON_STRETCH_FLOOR - 200].Visible = true;
             else
                 menuTabs[TAB_HANDLING].MenuButtons[BUTTON_STRETCH_FLOOR - 200].Visible = false;
 
-            if (selected.Type == 1)
+            if (selected.Type == SceneManager.TYPE_PILAR)
                 menuTabs[TAB_HANDLING].MenuButtons[BUTTON_STRETCH_PILAR - 200].Visible = true;
             else
                 menuTabs[TAB_HANDLING].MenuButtons[BUTTON_STRETCH_PILAR - 200].Visible = false;
@@ -518,7 +518,7 @@ namespace Master_Builder
             // on verrifi si la souris est sur les designBoxes
             if (winForm.designBox.checkMouseOnDesignBox(mouseU, mouseV))
                 return true;
-            if (winForm.infoBox.checkMouseOnDesignBox(mouseU, mouseV))
+            if (winForm.infoBox.checkMouseOnInfoBox(mouseU, mouseV))
                 return true;
 
 

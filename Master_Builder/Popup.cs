@@ -74,9 +74,9 @@ namespace Master_Builder
 
         public Popup(TextureDataBase texDB, WinForm wf, Microsoft.DirectX.Direct3D.Device device)
         {
-            u = (wf.Width * POS_BOX_U) - (SIZE_BOX_V);
+            u = (wf.Width * POS_BOX_U) - (SIZE_BOX_U / 2.0f);
             v = (wf.Height * POS_BOX_V) - 50.0f;
-            textU = u + SIZE_BOX_V - (SIZE_TEXT_V * 2);
+            textU = u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f;
             textV = v + SIZE_YES_U;
             yesU = u + SIZE_TEXT_V;
             yesV = v + SIZE_BOX_V - SIZE_YES_V - SIZE_YES_V;
@@ -120,13 +120,13 @@ namespace Master_Builder
             if (popupType == PARAMETER_SETTING)
             {
                 sprite.Draw(texPopup, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-                font.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + SIZE_BOX_V - (SIZE_TEXT_V * 2)), (int)(v + (SIZE_BOX_V / 2.0f) - SIZE_YES_V), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black));
+                font.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f), (int)(v + (SIZE_BOX_V / 2.0f) - SIZE_TEXT_V / 2.0f), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black));
             }
             else
                 if (popupType == YES_NO_POPUP)
                 {
                     sprite.Draw(texPopup, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-                    littleFont.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + SIZE_BOX_V - (SIZE_TEXT_V * 2)), (int)(v + (SIZE_BOX_V / 3.0f) - SIZE_YES_V), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black));
+                    littleFont.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f), (int)(v + (SIZE_BOX_V / 3.0f) - SIZE_TEXT_V / 2.0f), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black));
                     sprite.Draw(texYes, new System.Drawing.Rectangle(0, 0, (int)SIZE_YES_U, (int)SIZE_YES_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(yesU, yesV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
                     sprite.Draw(texNo, new System.Drawing.Rectangle(0, 0, (int)SIZE_YES_U, (int)SIZE_YES_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(noU, noV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
                 }
@@ -142,8 +142,8 @@ namespace Master_Builder
                 if (mouseU > noU && mouseU < noU + SIZE_YES_U && mouseV > noV && mouseV < noV + SIZE_YES_V)
                 {
                     wf.popup.active = false;
-                    wf.CursorState = -100;
-                    wf.pMenu.MenuTabs[2].MenuButtons[3].Selected = false;
+                    wf.CursorState = WinForm.NO_SELECTION;
+                    wf.pMenu.MenuTabs[Menu.TAB_OPTIONS].MenuButtons[Menu.BUTTON_EXIT - 300].Selected = false;
                 }
         }
     }

@@ -179,7 +179,7 @@ namespace Master_Builder
 	public SceneManager()
 	{
 	    // préparation du tableau listCuboids, et des listes
-            listCuboids = new List<Cuboid>[4];
+            listCuboids = new List<Cuboid>[NB_TYPES];
             listCuboids[0] = new List<Cuboid>();
             listCuboids[1] = new List<Cuboid>();
             listCuboids[2] = new List<Cuboid>();

@@ -143,9 +143,9 @@ namespace Master_Builder
 
         public WinForm()
         {
-            targetCursor = 400;
+            targetCursor = Master_Builder.Menu.NOT_ON_MENU;
             targetCursorObject = new ObjectID(-1, 0);
-            newTargetCursor = 400;
+            newTargetCursor = Master_Builder.Menu.NOT_ON_MENU;
             newTargetCursorObject = new ObjectID(-1, 0);
             selectSpan = new TimeSpan(0, 0, 0, SELECT_SPAN_SEC, SELECT_SPAN_MILLISEC);
             cursorState = NO_SELECTION;
@@ -234,7 +234,7 @@ namespace Master_Builder
             if (headTracking != null)
             {
                 camZ = -(float)headTracking.ProcessDisToWiiMotes(e.FramesDiodesPositionList[0], e.FramesDiodesPositionList[1]);
-                camZ *= 3.0F / 100.0F;
+                camZ *= HEAD_TRACKING_RATIO_Z;
                 System.Console.WriteLine(camZ);
                 if (meanCamZ == -1)
                 {
@@ -253,10 +253,10 @@ namespace Master_Builder
                 camY = 1;
                 PointF pointMiddleOfTheTwoDiodes = new PointF((float)(e.FramesDiodesPositionList[0].X + e.FramesDiodesPositionList[1].X) / 2, ((float)(e.FramesDiodesPositionList[0].Y + e.FramesDiodesPositionList[1].Y) / 2));                
 
-                camX = ((int)motionTracking.ScreenWidth / 2 - pointMiddleOfTheTwoDiodes.X) * (1.0F/100.0F);
+                camX = ((int)motionTracking.ScreenWidth / 2 - pointMiddleOfTheTwoDiodes.X) * HEAD_TRACKING_RATIO_X;
                 Console.Out.WriteLine((int)motionTracking.ScreenWidth - pointMiddleOfTheTwoDiodes.X);
                 Console.Out.WriteLine(camX);
-                camY = pointMiddleOfTheTwoDiodes.Y * (1.0F/200.0F) + 1;
+                camY = pointMiddleOfTheTwoDiodes.Y * HEAD_TRACKING_RATIO_Y + 1;
             }
             updateScreen();
         }
@@ -274,7 +274,7 @@ namespace Master_Builder
             computedResult[0].X = computedResult[0].X - center3DPosition.X;
             computedResult[0].Y = computedResult[0].Y - center3DPosition.Y;
             computedResult[0].Z = computedResult[0].Z - center3DPosition.Z;
-            computedResult[0].Z *= 3.0F / 100.0F;
+            computedResult[0].Z *= HEAD_TRACKING_RATIO_Z;
             camZ = computedResult[0].Z - 8;
 
             updateScreen();
@@ -445,7 +445,7 @@ namespace Master_Builder
             device.BeginScene();
             //lebase
 
-            device.SetTexture(0, texDB.dicTextures[0]);
+            device.SetTexture(0, texDB.dicTextures[TextureDataBase.TEX_SAND]);
             device.VertexFormat = CustomVertex.PositionNormalTextured.Format;
             device.SetStreamSource(0, vb, 0);
             device.Indices = ib;
@@ -484,12 +484,12 @@ namespace Master_Builder
             else if (e.KeyCode == Keys.C)
             {
                 if (sceneManager.addStone(0, 0, 0, .5f))
-                    selectObject(new ObjectID(0, sceneManager.listCuboids[0].Count - 1));
+                    selectObject(new ObjectID(SceneManager.TYPE_STONE, sceneManager.listCuboids[SceneManager.TYPE_STONE].Count - 1));
             }
             else if (e.KeyCode == Keys.P)
             {
                 if (sceneManager.addPilar(0, .1f, 0, .8f, 2))
-                    selectObject(new ObjectID(1, sceneManager.listCuboids[1].Count - 1));
+                    selectObject(new ObjectID(SceneManager.TYPE_PILAR, sceneManager.listCuboids[SceneManager.TYPE_PILAR].Count - 1));
             }
             else if (e.KeyCode == Keys.Tab)
             {
@@ -536,32 +536,32 @@ namespace Master_Builder
                 case DISACTIVATED:
                     break;
                 case NO_SELECTION:
-                    mySprite.Draw(texDB.dicTextures[104], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                    mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_NO_SELECTION], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
                 case SELECTION_IN_PROCESS_OBJECT:
-                    mySprite.Draw(texDB.dicTextures[105], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                    mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_SELECTION_IN_PROCESS_OBJECT], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
                 case SELECTION_IN_PROCESS_MENU_ITEM:
-                    mySprite.Draw(texDB.dicTextures[105], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                    mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_SELECTION_IN_PROCESS_OBJECT], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
-                case 0: ///stone
+                case DRAG_ADD_STONE:
                     if (menu.checkMouseOnMenu((int)newMouse.X, (int)newMouse.Y))
-                        mySprite.Draw(texDB.dicTextures[106], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                        mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_CREATE_CUBOID], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
-                case 1: ///pilar
+                case DRAG_ADD_PILAR:
                     if (menu.checkMouseOnMenu((int)newMouse.X, (int)newMouse.Y))
-                        mySprite.Draw(texDB.dicTextures[106], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                        mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_CREATE_CUBOID], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
-                case 2: ///floor
+                case DRAG_ADD_FLOOR:
                     if (menu.checkMouseOnMenu((int)newMouse.X, (int)newMouse.Y))
-                        mySprite.Draw(texDB.dicTextures[106], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                        mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_CREATE_CUBOID], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
-                case 3: ///stair
+                case DRAG_ADD_STAIR:
                     if (menu.checkMouseOnMenu((int)newMouse.X, (int)newMouse.Y))
-                        mySprite.Draw(texDB.dicTextures[106], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                        mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_CREATE_CUBOID], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
                 case ANSWER_POPUP:
-                    mySprite.Draw(texDB.dicTextures[104], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
+                    mySprite.Draw(texDB.dicTextures[TextureDataBase.TEX_CURSOR_NO_SELECTION], new Rectangle(0, 0, 40, 40), new Vector3(0, 0, 0), new Vector3(newMouse.X - 20, newMouse.Y - 20, 0), Color.White.ToArgb());
                     break;
                 case DRAG_CUBOID:
                     break;
@@ -600,9 +600,9 @@ namespace Master_Builder
                         //on v rifie si on a cliqu  sur un truc
                         targetCursor = menu.checkMouseClick((int)newMouse.X, (int)newMouse.Y, sceneManager, this);
                         targetCursorObject = checkCursorOverObject();
-                        if (targetCursor != 400) //si on v laide
+                        if (targetCursor != Master_Builder.Menu.NOT_ON_MENU) //si on v laide
                         {
-                            if (targetCursor == 403 || targetCursor == 404)
+                            if (targetCursor == Master_Builder.Menu.DESIGN_BOX_ARROW_LEFT || targetCursor == Master_Builder.Menu.DESIGN_BOX_ARROW_RIGHT)
                                 designBox.executeClick(targetCursor, sceneManager, this, (int)newMouse.X, (int)newMouse.Y);
                             else
                                 menu.executeClick(targetCursor, sceneManager, this, (int)newMouse.X, (int)newMouse.Y);
@@ -755,10 +755,10 @@ namespace Master_Builder
                     Cuboid c = sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index];
                     if (sceneManager.checkCollisionsCuboid(new Cuboid(c.X, c.Y, c.Z + c.SizeZ + .001f, c.SizeX + stretchX, c.SizeY, stretchZ)).Count == 0
                         && sceneManager.checkCollisionsCuboid(new Cuboid(c.X + c.SizeX + .001f, c.Y, c.Z, stretchX, c.SizeY, c.SizeZ + stretchZ)).Count == 0
-                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeX + stretchX > .5f
-                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeX + stretchX < 10
-                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeZ + stretchZ > .5f
-                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeZ + stretchZ < 10)
+                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeX + stretchX > Floor.SIZE_MIN_XZ
+                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeX + stretchX < Floor.SIZE_MAX_XZ
+                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeZ + stretchZ > Floor.SIZE_MIN_XZ
+                        && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeZ + stretchZ < Floor.SIZE_MAX_XZ)
                     {
                         sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeX += stretchX;
                         sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeZ += stretchZ;
@@ -778,7 +778,7 @@ namespace Master_Builder
                     float newDragY = Math.Abs(newMouse.Y - secondFinger.Y);
                     stretchY = (newDragY - formerDeltaY) * STRETCH_FACTOR;
                     Cuboid c = sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index];
-                    if (sceneManager.checkCollisionsCuboid(new Cuboid(c.X, c.Y + c.SizeY + .001f, c.Z, c.SizeX, stretchY, c.SizeZ)).Count == 0 && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeY + stretchY > .5f && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeY + stretchY < 5)
+                    if (sceneManager.checkCollisionsCuboid(new Cuboid(c.X, c.Y + c.SizeY + .001f, c.Z, c.SizeX, stretchY, c.SizeZ)).Count == 0 && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeY + stretchY > Pilar.SIZE_MIN_Y && sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeY + stretchY < Pilar.SIZE_MAX_Y)
                     {
                         sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeY += stretchY;
                         ((Pilar)sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index]).setScaling(sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeX, sceneManager.listCuboids[sceneManager.ActiveObject.Type][sceneManager.ActiveObject.Index].SizeY);
@@ -913,13 +913,13 @@ namespace Master_Builder
                             newTargetCursor = menu.checkMouseClick((int)newMouse.X, (int)newMouse.Y, sceneManager, this);
                             newTargetCursorObject = checkCursorOverObject();
 
-                            if (newTargetCursor != 400)
+                            if (newTargetCursor != Master_Builder.Menu.NOT_ON_MENU)
                             {
                                 if (targetCursor != newTargetCursor)
                                 {
                                     startTime = DateTime.Now;
 
-                                    if (newTargetCursor != 400 && newTargetCursor != 401)//!= color buttons cause they have to remain selected
+                                    if (newTargetCursor != Master_Builder.Menu.NOT_ON_MENU && newTargetCursor != Master_Builder.Menu.ON_MENU)//!= color buttons cause they have to remain selected
                                         cursorState = SELECTION_IN_PROCESS_MENU_ITEM;
                                     else
                                         cursorState = NO_SELECTION;
@@ -928,7 +928,7 @@ namespace Master_Builder
                                 TimeSpan span = currentTime - startTime;
                                 if (span > selectSpan)
                                 {
-                                    if (newTargetCursor == 403 || newTargetCursor == 404)
+                                    if (newTargetCursor == Master_Builder.Menu.DESIGN_BOX_ARROW_LEFT || newTargetCursor == Master_Builder.Menu.DESIGN_BOX_ARROW_RIGHT)
                                         designBox.executeClick(targetCursor, sceneManager, this, (int)newMouse.X, (int)newMouse.Y);
                                     else
                                         menu.executeClick(targetCursor, sceneManager, this, (int)newMouse.X, (int)newMouse.Y);//TIMER
@@ -1005,7 +1005,7 @@ namespace Master_Builder
                 startTime = DateTime.Now;
                 if (cursorState != ANSWER_POPUP && cursorState != DISACTIVATED)
                     cursorState = DIODE_LOST;
-                targetCursor = 400;
+                targetCursor = Master_Builder.Menu.NOT_ON_MENU;
                 targetCursorObject = new ObjectID(-1, 0);
                 updateScreen();
                 if (headTrackingActivated)
@@ -1044,36 +1044,36 @@ namespace Master_Builder
                         case DRAG_ADD_STONE:
                             if (!sceneManager.addStone(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX))
                                 break;
-                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[0].Count - 1;
-                            sceneManager.ActiveObject.Type = 0;
+                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[SceneManager.TYPE_STONE].Count - 1;
+                            sceneManager.ActiveObject.Type = SceneManager.TYPE_STONE;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         case DRAG_ADD_PILAR:
                             if (!sceneManager.addPilar(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY))
                                 break;
-                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[1].Count - 1;
-                            sceneManager.ActiveObject.Type = 1;
+                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[SceneManager.TYPE_PILAR].Count - 1;
+                            sceneManager.ActiveObject.Type = SceneManager.TYPE_PILAR;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         case DRAG_ADD_FLOOR:
                             if (!sceneManager.addFloor(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY, sceneManager.NewCuboidPlace.SizeZ))
                                 break;
-                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[2].Count - 1;
-                            sceneManager.ActiveObject.Type = 2;
+                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[SceneManager.TYPE_FLOOR].Count - 1;
+                            sceneManager.ActiveObject.Type = SceneManager.TYPE_FLOOR;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         case DRAG_ADD_STAIR:
                             if (!sceneManager.addStair(sceneManager.NewCuboidPlace.X, sceneManager.NewCuboidPlace.Y, sceneManager.NewCuboidPlace.Z, sceneManager.NewCuboidPlace.SizeX, sceneManager.NewCuboidPlace.SizeY, sceneManager.NewCuboidPlace.SizeZ))
                                 break;
-                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[3].Count - 1;
-                            sceneManager.ActiveObject.Type = 3;
+                            sceneManager.ActiveObject.Index = sceneManager.listCuboids[SceneManager.TYPE_STAIR].Count - 1;
+                            sceneManager.ActiveObject.Type = SceneManager.TYPE_STAIR;
                             menu.selection(sceneManager.ActiveObject);
                             break;
                         default:
                             break;
                     }
                 }
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Master_Builder.Menu.NB_TAB; i++)
                 {
                     for (int j = 0; j < menu.MenuTabs[i].MenuButtons.Length; j++)
                     {
@@ -1082,13 +1082,13 @@ namespace Master_Builder
                 }
                 cursorState = NO_SELECTION;
                 sceneManager.NewCuboidPlace = null;
-                popup.PopupType = 1;
+                popup.PopupType = Popup.PARAMETER_SETTING;
                 popup.Text = "";
                 popup.Active = false;
             }
             if (sceneManager.FallingObjects.Count > 0)
                 sceneManager.FallingObjects.Clear();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < SceneManager.NB_TYPES; i++)
                 for (int j = 0; j < sceneManager.listCuboids[i].Count; j++)
                     sceneManager.FallingObjects.Add(new ObjectID(i, j));
             sceneManager.sortListFallingObjects(sceneManager.FallingObjects);//nested comparator is declared in sceneManager.cs
