@@ -29,9 +29,9 @@ namespace Master_Builder
 
 	public void setScaling(float sx, float sy, float sz)
         {
-	    scalingX = (float)(sx / SIZE_MAX_XZ);
-	    scalingY = (float)(sy / 1);
-	    scalingZ = (float)(sz / SIZE_MAX_XZ);
+	    scalingX = sx / SIZE_MAX_XZ;
+	    scalingY = sy / 1;
+	    scalingZ = sz / SIZE_MAX_XZ;
         }
 
 	public	bool drawFloor(Device device, SceneManager sceneManager)

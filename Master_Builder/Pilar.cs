@@ -36,8 +36,8 @@ namespace Master_Builder
 
 	public void setScaling(float sxz, float sy)
         {
-	    scalingXZ = (float)(sxz / (2 ));
-	    scalingY = (float)(sy / (5));
+	    scalingXZ = sxz / 2;
+	    scalingY = sy / SIZE_MAX_Y;
         }
 
 	public bool drawPilar(Device device, SceneManager sceneManager)

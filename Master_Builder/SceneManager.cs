@@ -270,8 +270,7 @@ namespace Master_Builder
             for (int i = 0; i < NB_TYPES; i++)
                 for (int j = 0; j < listCuboids[i].Count; j++)
                 {
-                    Cuboid c = new Cuboid(listCuboids[i][j].X, listCuboids[i][j].Y, listCuboids[i][j].Z, listCuboids[i][j].SizeX, listCuboids[i][j].SizeY, listCuboids[i][j].SizeZ);
-                    if (cuboid.checkIfOverlapped(c))
+                    if (cuboid.checkIfOverlapped(listCuboids[i][j]))
                         collisionList.Add(new ObjectID(i, j));
                 }
 	    return collisionList;

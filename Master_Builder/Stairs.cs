@@ -27,9 +27,9 @@ namespace Master_Builder
 
 	public void setScaling(float sx, float sy, float sz)
         {
-	    scalingX = (float)(sx / 6);
-	    scalingY = (float)(sy / 5);
-	    scalingZ = (float)(sz / 6);
+	    scalingX = sx / 6;
+	    scalingY = sy / 5;
+	    scalingZ = sz / 6;
         }
 
 	public	bool drawStairs(Device device, SceneManager sceneManager)

@@ -251,7 +251,7 @@ namespace Master_Builder
                     camZ = previousMeanCamZ;
                 previousMeanCamZ = meanCamZ;
                 camY = 1;
-                PointF pointMiddleOfTheTwoDiodes = new PointF((float)(e.FramesDiodesPositionList[0].X + e.FramesDiodesPositionList[1].X) / 2, ((float)(e.FramesDiodesPositionList[0].Y + e.FramesDiodesPositionList[1].Y) / 2));                
+                PointF pointMiddleOfTheTwoDiodes = new PointF((e.FramesDiodesPositionList[0].X + e.FramesDiodesPositionList[1].X) / 2, (e.FramesDiodesPositionList[0].Y + e.FramesDiodesPositionList[1].Y) / 2);
 
                 camX = ((int)motionTracking.ScreenWidth / 2 - pointMiddleOfTheTwoDiodes.X) * HEAD_TRACKING_RATIO_X;
                 Console.Out.WriteLine((int)motionTracking.ScreenWidth - pointMiddleOfTheTwoDiodes.X);
@@ -990,7 +990,7 @@ namespace Master_Builder
 
         private void OnFingersDiodeLostDelegateFunction(object sender, OnCameraFingerLostEventArgs e)
         {
-            Console.Out.WriteLine((int)e.DiodeLostId);
+            Console.Out.WriteLine(e.DiodeLostId);
             if (e.DiodeLostId == 1)
             {
                 Point p = new Point(1, 1);

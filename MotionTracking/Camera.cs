@@ -325,13 +325,12 @@ namespace MotionTracking
         /// </summary>
         private void ProcessImage()
         {
-            int i, j, k;
+            int j, k;
             j = -1;
             k = -1;
 
             while (connected && this.camera != null)
             {
-                i = 0;
                 j = -1;
                 k = -1;
 
@@ -352,7 +351,6 @@ namespace MotionTracking
                 image.Dilate(3);
                 Gray cannyThreshold = new Gray(180.0);
                 Gray cannyThresholdLinking = new Gray(120.0);
-                Gray cannyThresholdDisableEdge = new Gray(120.0);
 
                 Image<Gray, Byte> canny = image.Canny(cannyThreshold, cannyThresholdLinking); //Isole l'élément recherché dans la mask.
 
@@ -377,7 +375,6 @@ namespace MotionTracking
 
                     }
                     
-                    SortedList<double, Rectangle> listDiodesCorrected = new SortedList<double, Rectangle>();
                     //on supprime les diodes qui ne vaillent rien.
                     for (int a = 0; a < listDiodes.Count; a++)
                     {
@@ -393,8 +390,6 @@ namespace MotionTracking
 
                     if (headTrackingState && listDiodes.Count > 1)
                     {
-                        List<Double> c = new List<double>();
-
                         for (int a = 0; a < listDiodes.Count; a++)
                         {
                             for (int b = 0; b < listDiodes.Count; b++)
@@ -405,7 +400,7 @@ namespace MotionTracking
                                     if (!frameTemp.Contains(listDiodes.Keys[a]))
                                     {
                                         frameTemp.Add(listDiodes.Keys[a]);
-                                        framesPositionList.Add(new PointF((float)((-(double)(listDiodes.Values[a].Left + listDiodes.Values[a].Width) + (int)this.cameraFrameWidth) / (int)this.cameraFrameWidth * (int)this.screenWidth), (float)((listDiodes.Values[a].Bottom + listDiodes.Values[a].Height / 2) / (double)(int)this.cameraFrameHeight * (int)this.screenHeight)));
+                                        framesPositionList.Add(new PointF((float)((-(double)(listDiodes.Values[a].Left + listDiodes.Values[a].Width) + (int)this.cameraFrameWidth) / (int)this.cameraFrameWidth * (int)this.screenWidth), (float)((listDiodes.Values[a].Bottom + listDiodes.Values[a].Height / 2) / (double)this.cameraFrameHeight * (int)this.screenHeight)));
 
                                     }
                                 }
@@ -556,7 +551,7 @@ namespace MotionTracking
                 List<Point> diodesPositionTemp = new List<Point>();
                 for (int d = 0; d < diodesPositionList.Count; d++)
                 {
-                    diodesPositionTemp.Add(new Point((int)((int)this.screenWidth - ((double)diodesPositionList[d].X / (int)this.cameraFrameWidth) * (int)this.screenWidth), (int)((int)this.screenHeight - ((double)diodesPositionList[d].Y / (double)(int)CameraFrameHeight) * (int)this.screenHeight)));
+                    diodesPositionTemp.Add(new Point((int)((int)this.screenWidth - ((double)diodesPositionList[d].X / (int)this.cameraFrameWidth) * (int)this.screenWidth), (int)((int)this.screenHeight - ((double)diodesPositionList[d].Y / (int)CameraFrameHeight) * (int)this.screenHeight)));
                 }
 
                 if (diode1CptLost < nbFramesLostDiode || diode2CptLost < nbFramesLostDiode)

@@ -137,7 +137,7 @@ namespace MotionTracking
                 }
                 if (foundMatchingPair) break;
             }
-            if (!(returnValue[0][0].X != -1 && (double)(Math.Abs(returnValue[0][0].Y - returnValue[0][1].Y) / (double)this.wiiMoteResolutionHeight) < 0.05))
+            if (!(returnValue[0][0].X != -1 && Math.Abs(returnValue[0][0].Y - returnValue[0][1].Y) / (double)this.wiiMoteResolutionHeight < 0.05))
             {
                 returnValue = new Point[0][];
             }
