@@ -50,7 +50,7 @@ namespace Master_Builder
                 Precision.Default,
                 FontQuality.AntiAliased,
                 PitchAndFamily.DefaultPitch,
-                "Ariel");
+                "Arial");
 
 	    littleFont = new Microsoft.DirectX.Direct3D.Font(
 		device,
@@ -63,7 +63,7 @@ namespace Master_Builder
                 Precision.Default,
                 FontQuality.AntiAliased,
                 PitchAndFamily.DefaultPitch,
-                "Ariel");
+                "Arial");
 
 	}
 

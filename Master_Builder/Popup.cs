@@ -97,7 +97,7 @@ namespace Master_Builder
                Microsoft.DirectX.Direct3D.Precision.Default, // outputPrecision
                Microsoft.DirectX.Direct3D.FontQuality.AntiAliased, // quality
                Microsoft.DirectX.Direct3D.PitchAndFamily.Default,     // pitch and family
-               "Ariel");                // font name
+               "Arial");                // font name
 
             littleFont = new Microsoft.DirectX.Direct3D.Font(device,
                14,                   // height
@@ -109,7 +109,7 @@ namespace Master_Builder
                Microsoft.DirectX.Direct3D.Precision.Default, // outputPrecision
                Microsoft.DirectX.Direct3D.FontQuality.AntiAliased, // quality
                Microsoft.DirectX.Direct3D.PitchAndFamily.Default,     // pitch and family
-               "Ariel");                // font name
+               "Arial");                // font name
         }
 
         public void drawPopup(Microsoft.DirectX.Direct3D.Device device)

@@ -291,13 +291,13 @@ namespace Master_Builder
 
         public void InitializeDevice()
         {
-            PresentParameters b = new PresentParameters();
-            b.Windowed = true;
-            b.SwapEffect = SwapEffect.Discard;
-            b.EnableAutoDepthStencil = true;
-            b.AutoDepthStencilFormat = DepthFormat.D16;            
+            PresentParameters presentParams = new PresentParameters();
+            presentParams.Windowed = true;
+            presentParams.SwapEffect = SwapEffect.Discard;
+            presentParams.EnableAutoDepthStencil = true;
+            presentParams.AutoDepthStencilFormat = DepthFormat.D16;            
             device = new Device(0, DeviceType.Hardware, this, CreateFlags.SoftwareVertexProcessing,
-                new PresentParameters[] { b, });
+                new PresentParameters[] { presentParams, });
 
             device.SetRenderState(RenderStates.NormalizeNormals, true);
             device.RenderState.SourceBlend = Blend.SourceAlpha;

@@ -212,7 +212,7 @@ namespace MotionTracking
         /// Déclenche l'événement de débogage du suivi des doigts.
         /// </summary>
         /// <param name="e"></param>
-        protected virtual void RaiseCameraFingerChangedEvent(OnCameraFingerChangedDebugEventArgs e)
+        protected virtual void RaiseCameraFingerDebugChangedEvent(OnCameraFingerChangedDebugEventArgs e)
         {
             if (CameraFingerDebugChanged != null)
             {
@@ -558,7 +558,7 @@ namespace MotionTracking
                     this.RaiseCameraFingerChangedEvent(new OnCameraFingerChangedEventArgs(diodesPositionTemp));
 
                 if (CameraFingerDebugChanged != null)
-                    this.RaiseCameraFingerChangedEvent(new OnCameraFingerChangedDebugEventArgs(finalImage, diodesPositionTemp));
+                    this.RaiseCameraFingerDebugChangedEvent(new OnCameraFingerChangedDebugEventArgs(finalImage, diodesPositionTemp));
 
                 Thread.Sleep(41); //Framerate de de 24 FPS.
             }

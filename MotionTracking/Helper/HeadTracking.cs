@@ -19,13 +19,13 @@ namespace MotionTracking
         {
         }
 
-        public HeadTracking(double wiiMoteCameraFieldOfVisionTemp, ResolutionWidth wiiMoteResolutionWidthTemp, ResolutionHeight wiiMoteResolutionHeightTemp, Point3DF wiiMoteAPositionTemp, Point3DF wiiMoteBPosiitionTemp)
+        public HeadTracking(double wiiMoteCameraFieldOfVisionTemp, ResolutionWidth wiiMoteResolutionWidthTemp, ResolutionHeight wiiMoteResolutionHeightTemp, Point3DF wiiMoteAPositionTemp, Point3DF wiiMoteBPositionTemp)
         {
             this.wiiMoteCameraFieldOfVision = wiiMoteCameraFieldOfVisionTemp;
             this.wiiMoteResolutionHeight = wiiMoteResolutionHeightTemp;
             this.wiiMoteResolutionWidth = wiiMoteResolutionWidthTemp;
             this.wiiMoteAPosition = wiiMoteAPositionTemp;
-            this.wiiMoteBPosition = wiiMoteBPosiitionTemp;
+            this.wiiMoteBPosition = wiiMoteBPositionTemp;
         }
 
         public Point3DF Get3DCoord(Point wiiMoteALedCoord, Point wiiMoteBLedCoord)
@@ -78,8 +78,8 @@ namespace MotionTracking
             double returnValue = 0.0D;
             double wiiMoteATheta = (double)wiiMoteALedAbs / (double)this.wiiMoteResolutionWidth * this.wiiMoteCameraFieldOfVision - this.wiiMoteCameraFieldOfVision / 2.0;
             double wiiMoteBTheta = (double)wiiMoteBLedAbs / (double)this.wiiMoteResolutionWidth * this.WiiMoteCameraFieldOfVision - this.wiiMoteCameraFieldOfVision / 2.0;
-            double poszyWiiMotaB = this.wiiMoteBPosition.X - this.wiiMoteAPosition.X;
-            returnValue = poszyWiiMotaB / (Math.Tan(wiiMoteATheta) - Math.Tan(wiiMoteBTheta));
+            double distanceBetweenWiiMotes = this.wiiMoteBPosition.X - this.wiiMoteAPosition.X;
+            returnValue = distanceBetweenWiiMotes / (Math.Tan(wiiMoteATheta) - Math.Tan(wiiMoteBTheta));
             return (float)returnValue;
         }
 
