@@ -65,10 +65,10 @@ namespace Master_Builder
         {
             Microsoft.DirectX.Direct3D.Sprite sprite = new Microsoft.DirectX.Direct3D.Sprite(device);
             sprite.Begin(Microsoft.DirectX.Direct3D.SpriteFlags.AlphaBlend);
-            sprite.Draw(texDesignBox, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-            sprite.Draw(texImageLevel[designLevel], new System.Drawing.Rectangle(0, 0, (int)SIZE_IMAGE_U, (int)SIZE_IMAGE_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(imageU, imageV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-            sprite.Draw(texArrowLeft, new System.Drawing.Rectangle(0, 0, (int)SIZE_ARROW_U, (int)SIZE_ARROW_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(aleftU, aleftV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-            sprite.Draw(texArrowRight, new System.Drawing.Rectangle(0, 0, (int)SIZE_ARROW_U, (int)SIZE_ARROW_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(arightU, arightV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
+            sprite.Draw(texDesignBox, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.White.ToArgb());
+            sprite.Draw(texImageLevel[designLevel], new System.Drawing.Rectangle(0, 0, (int)SIZE_IMAGE_U, (int)SIZE_IMAGE_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(imageU, imageV, 0), System.Drawing.Color.White.ToArgb());
+            sprite.Draw(texArrowLeft, new System.Drawing.Rectangle(0, 0, (int)SIZE_ARROW_U, (int)SIZE_ARROW_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(aleftU, aleftV, 0), System.Drawing.Color.White.ToArgb());
+            sprite.Draw(texArrowRight, new System.Drawing.Rectangle(0, 0, (int)SIZE_ARROW_U, (int)SIZE_ARROW_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(arightU, arightV, 0), System.Drawing.Color.White.ToArgb());
             sprite.End();
             sprite.Dispose();
         }

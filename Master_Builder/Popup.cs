@@ -119,16 +119,16 @@ namespace Master_Builder
 
             if (popupType == PARAMETER_SETTING)
             {
-                sprite.Draw(texPopup, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-                font.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f), (int)(v + (SIZE_BOX_V / 2.0f) - SIZE_TEXT_V / 2.0f), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black));
+                sprite.Draw(texPopup, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.White.ToArgb());
+                font.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f), (int)(v + (SIZE_BOX_V / 2.0f) - SIZE_TEXT_V / 2.0f), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.Black);
             }
             else
                 if (popupType == YES_NO_POPUP)
                 {
-                    sprite.Draw(texPopup, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-                    littleFont.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f), (int)(v + (SIZE_BOX_V / 3.0f) - SIZE_TEXT_V / 2.0f), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Black));
-                    sprite.Draw(texYes, new System.Drawing.Rectangle(0, 0, (int)SIZE_YES_U, (int)SIZE_YES_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(yesU, yesV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
-                    sprite.Draw(texNo, new System.Drawing.Rectangle(0, 0, (int)SIZE_YES_U, (int)SIZE_YES_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(noU, noV, 0), System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White).ToArgb());
+                    sprite.Draw(texPopup, new System.Drawing.Rectangle(0, 0, (int)SIZE_BOX_U, (int)SIZE_BOX_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(u, v, 0), System.Drawing.Color.White.ToArgb());
+                    littleFont.DrawText(sprite, text, new System.Drawing.Rectangle((int)(u + (SIZE_BOX_U - SIZE_TEXT_U) / 2.0f), (int)(v + (SIZE_BOX_V / 3.0f) - SIZE_TEXT_V / 2.0f), (int)SIZE_TEXT_U, (int)SIZE_TEXT_V), Microsoft.DirectX.Direct3D.DrawTextFormat.Center, System.Drawing.Color.Black);
+                    sprite.Draw(texYes, new System.Drawing.Rectangle(0, 0, (int)SIZE_YES_U, (int)SIZE_YES_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(yesU, yesV, 0), System.Drawing.Color.White.ToArgb());
+                    sprite.Draw(texNo, new System.Drawing.Rectangle(0, 0, (int)SIZE_YES_U, (int)SIZE_YES_V), new Microsoft.DirectX.Vector3(0, 0, 0), new Microsoft.DirectX.Vector3(noU, noV, 0), System.Drawing.Color.White.ToArgb());
                 }
             sprite.End();
             sprite.Dispose();

@@ -53,47 +53,47 @@ namespace Master_Builder
 
         public void loadAllTextures(Microsoft.DirectX.Direct3D.Device device)
         {
-            dicTextures.Add(TEX_SAND, Microsoft.DirectX.Direct3D.TextureLoader.FromFile(device, "" + PATH_TEXTURES + "sand.jpg"));
-            dicTextures.Add(TEX_CURSOR_OPEN_HAND, loadTextureFromFile(device, "" + PATH_TEXTURES + "grab.bmp"));
-            dicTextures.Add(TEX_MENU, loadTextureFromFile(device, "" + PATH_TEXTURES + "parchemin_750x150.bmp"));
-            dicTextures.Add(TEX_BUTTON_ADD_STONE, loadTextureFromFile(device, "" + PATH_TEXTURES + "stone_button.png"));
-            dicTextures.Add(TEX_BUTTON_ADD_PILAR, loadTextureFromFile(device, "" + PATH_TEXTURES + "icon_pilar.png"));
-            dicTextures.Add(TEX_BUTTON_ADD_FLOOR, loadTextureFromFile(device, "" + PATH_TEXTURES + "Floor_Icon.png"));
-            dicTextures.Add(TEX_BUTTON_DELETE, loadTextureFromFile(device, "" + PATH_TEXTURES + "Delete_Icon.png"));
-            dicTextures.Add(TEX_BUTTON_EXIT, loadTextureFromFile(device, "" + PATH_TEXTURES + "Emergency_Exit.bmp"));
-            dicTextures.Add(TEX_TAB_CONSTRUCTION, loadTextureFromFile(device, "" + PATH_TEXTURES + "Construction_Icon.png"));
-            dicTextures.Add(TEX_TAB_HANDLING, loadTextureFromFile(device, "" + PATH_TEXTURES + "Bulldozer_Icon.png"));
-            dicTextures.Add(TEX_TAB_OPTIONS, loadTextureFromFile(device, "" + PATH_TEXTURES + "Options_Icon.png"));
-            dicTextures.Add(TEX_BUTTON_DELETE_INACTIVE, loadTextureFromFile(device, "" + PATH_TEXTURES + "Delete_Icon_bw.png"));
-            dicTextures.Add(TEX_BLACK_SELECTION_TAB, loadTextureFromFile(device, "" + PATH_TEXTURES + "Black_Selection.png"));
-            dicTextures.Add(TEX_RED_SELECTION_TAB, loadTextureFromFile(device, "" + PATH_TEXTURES + "Red_Selection.png"));
-            dicTextures.Add(TEX_DESIGN_BOX, loadTextureFromFile(device, "" + PATH_TEXTURES + "Design_Box.bmp"));
-            dicTextures.Add(TEX_CURSOR_STRETCH_FLOOR, loadTextureFromFile(device, "" + PATH_TEXTURES + "cursor_down_left_to_up_right.bmp"));
-            dicTextures.Add(TEX_CURSOR_STRETCH_PILAR, loadTextureFromFile(device, "" + PATH_TEXTURES + "cursor_down_to_up.bmp"));
-            dicTextures.Add(TEX_CURSOR_NO_SELECTION, loadTextureFromFile(device, "" + PATH_TEXTURES + "cursor_hand_pointing_red.bmp"));
-            dicTextures.Add(TEX_CURSOR_SELECTION_IN_PROCESS_OBJECT, loadTextureFromFile(device, "" + PATH_TEXTURES + "cursor_hand_pointing_green.bmp"));
-            dicTextures.Add(TEX_CURSOR_DRAG_CUBOID, loadTextureFromFile(device, "" + PATH_TEXTURES + "cursor_hand_grabbing_blue.bmp"));
-            dicTextures.Add(TEX_SELECTION_BUTTON, loadTextureFromFile(device, "" + PATH_TEXTURES + "Selection_Button.png"));
-            dicTextures.Add(TEX_CURSOR_CREATE_CUBOID, loadTextureFromFile(device, "" + PATH_TEXTURES + "cursor_hand_grabbing_green.bmp"));
-            dicTextures.Add(TEX_BUTTON_STRETCH_PILAR, loadTextureFromFile(device, "" + PATH_TEXTURES + "icon_pilar_stretch.png"));
-            dicTextures.Add(TEX_BUTTON_STRETCH_FLOOR, loadTextureFromFile(device, "" + PATH_TEXTURES + "Floor_Icon_stretch.png"));
-            dicTextures.Add(TEX_BUTTON_ADD_STAIR, loadTextureFromFile(device, "" + PATH_TEXTURES + "Stairs_icon.png"));
-            dicTextures.Add(TEX_ARROW_LEFT, loadTextureFromFile(device, "" + PATH_TEXTURES + "arrow_right_to_left.bmp"));
-            dicTextures.Add(TEX_ARROW_RIGHT, loadTextureFromFile(device, "" + PATH_TEXTURES + "arrow_left_to_right.bmp"));
-            dicTextures.Add(TEX_BUTTON_HEAD_TRACKING_ACTIVATED, loadTextureFromFile(device, "" + PATH_TEXTURES + "glasses_icon.png"));
-            dicTextures.Add(TEX_BUTTON_HEAD_TRACKING_DESACTIVATED, loadTextureFromFile(device, "" + PATH_TEXTURES + "glasses_icon_red.png"));
-            dicTextures.Add(TEX_BUTTON_TIMESPAN_SETTING, loadTextureFromFile(device, "" + PATH_TEXTURES + "Clock_icon.bmp"));
-            dicTextures.Add(TEX_POPUP, loadTextureFromFile(device, "" + PATH_TEXTURES + "popup.bmp"));
-            dicTextures.Add(TEX_POPUP_YES, loadTextureFromFile(device, "" + PATH_TEXTURES + "yes_popup_button.bmp"));
-            dicTextures.Add(TEX_POPUP_NO, loadTextureFromFile(device, "" + PATH_TEXTURES + "no_popup_button.bmp"));
-            dicTextures.Add(TEX_IMAGE_LEVEL_0, loadTextureFromFile(device, "" + PATH_DESIGN_LEVELS + "Simple_Architecture.png"));
-            dicTextures.Add(TEX_IMAGE_LEVEL_1, loadTextureFromFile(device, "" + PATH_DESIGN_LEVELS + "stone_wall.png"));
-            dicTextures.Add(TEX_IMAGE_LEVEL_2, loadTextureFromFile(device, "" + PATH_DESIGN_LEVELS + "pilar_on_stone_wall.png"));
+            dicTextures.Add(TEX_SAND, Microsoft.DirectX.Direct3D.TextureLoader.FromFile(device, PATH_TEXTURES + "sand.jpg"));
+            dicTextures.Add(TEX_CURSOR_OPEN_HAND, loadTextureFromFile(device, PATH_TEXTURES + "grab.bmp"));
+            dicTextures.Add(TEX_MENU, loadTextureFromFile(device, PATH_TEXTURES + "parchemin_750x150.bmp"));
+            dicTextures.Add(TEX_BUTTON_ADD_STONE, loadTextureFromFile(device, PATH_TEXTURES + "stone_button.png"));
+            dicTextures.Add(TEX_BUTTON_ADD_PILAR, loadTextureFromFile(device, PATH_TEXTURES + "icon_pilar.png"));
+            dicTextures.Add(TEX_BUTTON_ADD_FLOOR, loadTextureFromFile(device, PATH_TEXTURES + "Floor_Icon.png"));
+            dicTextures.Add(TEX_BUTTON_DELETE, loadTextureFromFile(device, PATH_TEXTURES + "Delete_Icon.png"));
+            dicTextures.Add(TEX_BUTTON_EXIT, loadTextureFromFile(device, PATH_TEXTURES + "Emergency_Exit.bmp"));
+            dicTextures.Add(TEX_TAB_CONSTRUCTION, loadTextureFromFile(device, PATH_TEXTURES + "Construction_Icon.png"));
+            dicTextures.Add(TEX_TAB_HANDLING, loadTextureFromFile(device, PATH_TEXTURES + "Bulldozer_Icon.png"));
+            dicTextures.Add(TEX_TAB_OPTIONS, loadTextureFromFile(device, PATH_TEXTURES + "Options_Icon.png"));
+            dicTextures.Add(TEX_BUTTON_DELETE_INACTIVE, loadTextureFromFile(device, PATH_TEXTURES + "Delete_Icon_bw.png"));
+            dicTextures.Add(TEX_BLACK_SELECTION_TAB, loadTextureFromFile(device, PATH_TEXTURES + "Black_Selection.png"));
+            dicTextures.Add(TEX_RED_SELECTION_TAB, loadTextureFromFile(device, PATH_TEXTURES + "Red_Selection.png"));
+            dicTextures.Add(TEX_DESIGN_BOX, loadTextureFromFile(device, PATH_TEXTURES + "Design_Box.bmp"));
+            dicTextures.Add(TEX_CURSOR_STRETCH_FLOOR, loadTextureFromFile(device, PATH_TEXTURES + "cursor_down_left_to_up_right.bmp"));
+            dicTextures.Add(TEX_CURSOR_STRETCH_PILAR, loadTextureFromFile(device, PATH_TEXTURES + "cursor_down_to_up.bmp"));
+            dicTextures.Add(TEX_CURSOR_NO_SELECTION, loadTextureFromFile(device, PATH_TEXTURES + "cursor_hand_pointing_red.bmp"));
+            dicTextures.Add(TEX_CURSOR_SELECTION_IN_PROCESS_OBJECT, loadTextureFromFile(device, PATH_TEXTURES + "cursor_hand_pointing_green.bmp"));
+            dicTextures.Add(TEX_CURSOR_DRAG_CUBOID, loadTextureFromFile(device, PATH_TEXTURES + "cursor_hand_grabbing_blue.bmp"));
+            dicTextures.Add(TEX_SELECTION_BUTTON, loadTextureFromFile(device, PATH_TEXTURES + "Selection_Button.png"));
+            dicTextures.Add(TEX_CURSOR_CREATE_CUBOID, loadTextureFromFile(device, PATH_TEXTURES + "cursor_hand_grabbing_green.bmp"));
+            dicTextures.Add(TEX_BUTTON_STRETCH_PILAR, loadTextureFromFile(device, PATH_TEXTURES + "icon_pilar_stretch.png"));
+            dicTextures.Add(TEX_BUTTON_STRETCH_FLOOR, loadTextureFromFile(device, PATH_TEXTURES + "Floor_Icon_stretch.png"));
+            dicTextures.Add(TEX_BUTTON_ADD_STAIR, loadTextureFromFile(device, PATH_TEXTURES + "Stairs_icon.png"));
+            dicTextures.Add(TEX_ARROW_LEFT, loadTextureFromFile(device, PATH_TEXTURES + "arrow_right_to_left.bmp"));
+            dicTextures.Add(TEX_ARROW_RIGHT, loadTextureFromFile(device, PATH_TEXTURES + "arrow_left_to_right.bmp"));
+            dicTextures.Add(TEX_BUTTON_HEAD_TRACKING_ACTIVATED, loadTextureFromFile(device, PATH_TEXTURES + "glasses_icon.png"));
+            dicTextures.Add(TEX_BUTTON_HEAD_TRACKING_DESACTIVATED, loadTextureFromFile(device, PATH_TEXTURES + "glasses_icon_red.png"));
+            dicTextures.Add(TEX_BUTTON_TIMESPAN_SETTING, loadTextureFromFile(device, PATH_TEXTURES + "Clock_icon.bmp"));
+            dicTextures.Add(TEX_POPUP, loadTextureFromFile(device, PATH_TEXTURES + "popup.bmp"));
+            dicTextures.Add(TEX_POPUP_YES, loadTextureFromFile(device, PATH_TEXTURES + "yes_popup_button.bmp"));
+            dicTextures.Add(TEX_POPUP_NO, loadTextureFromFile(device, PATH_TEXTURES + "no_popup_button.bmp"));
+            dicTextures.Add(TEX_IMAGE_LEVEL_0, loadTextureFromFile(device, PATH_DESIGN_LEVELS + "Simple_Architecture.png"));
+            dicTextures.Add(TEX_IMAGE_LEVEL_1, loadTextureFromFile(device, PATH_DESIGN_LEVELS + "stone_wall.png"));
+            dicTextures.Add(TEX_IMAGE_LEVEL_2, loadTextureFromFile(device, PATH_DESIGN_LEVELS + "pilar_on_stone_wall.png"));
         }
 
         public Microsoft.DirectX.Direct3D.Texture loadTextureFromFile(Microsoft.DirectX.Direct3D.Device device, string filename)
         {
-            return Microsoft.DirectX.Direct3D.TextureLoader.FromFile(device, filename, 0, 0, 1, Usage.None, Format.Unknown, Pool.Managed, Filter.None, Filter.None, System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Magenta).ToArgb());
+            return Microsoft.DirectX.Direct3D.TextureLoader.FromFile(device, filename, 0, 0, 1, Usage.None, Format.Unknown, Pool.Managed, Filter.None, Filter.None, System.Drawing.Color.Magenta.ToArgb());
         }
     }
 }
