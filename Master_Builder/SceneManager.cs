@@ -180,10 +180,10 @@ namespace Master_Builder
 	{
 	    // préparation du tableau listCuboids, et des listes
             listCuboids = new List<Cuboid>[NB_TYPES];
-            listCuboids[0] = new List<Cuboid>();
-            listCuboids[1] = new List<Cuboid>();
-            listCuboids[2] = new List<Cuboid>();
-            listCuboids[3] = new List<Cuboid>();
+            listCuboids[TYPE_STONE] = new List<Cuboid>();
+            listCuboids[TYPE_PILAR] = new List<Cuboid>();
+            listCuboids[TYPE_FLOOR] = new List<Cuboid>();
+            listCuboids[TYPE_STAIR] = new List<Cuboid>();
 
             // préparation des variables inter-méthodes
             this.activeObject.Type = -1;
