@@ -292,7 +292,8 @@ namespace MotionTracking
         /// <summary>
         /// Méthode qui connecte la caméra.
         /// </summary>
-        public void Connect()
+        /// <returns>Renvoi true si la caméra est connectée.</returns>
+        public Boolean Connect()
         {
             if (!connected)
             {
@@ -309,6 +310,7 @@ namespace MotionTracking
                     Trace.WriteLine(e.Message);
                 }
             }
+            return connected;
         }
 
         /// <summary>
@@ -347,8 +349,8 @@ namespace MotionTracking
                     image._Flip(Emgu.CV.CvEnum.FLIP.VERTICAL);
 
                 image = image.ThresholdBinary(new Gray(150.0), new Gray(255.0)); //Remove the blur.
-                image.Erode(1); //mask reduce. Erode = réduire ; Dilate = agrandir
-                image.Dilate(3);
+                image = image.Erode(1); //mask reduce. Erode = réduire ; Dilate = agrandir
+                image = image.Dilate(3);
                 Gray cannyThreshold = new Gray(180.0);
                 Gray cannyThresholdLinking = new Gray(120.0);
 
@@ -381,7 +383,7 @@ namespace MotionTracking
                         for (int b = a + 1; b < listDiodes.Count; b++)
                         {
                             if (Math.Abs(listDiodes.Values[a].Bottom - listDiodes.Values[b].Bottom) < 10 && Math.Abs(listDiodes.Values[a].Left - listDiodes.Values[b].Left) < 10)
-                                listDiodes.RemoveAt(b);
+                                listDiodes.RemoveAt(b--);
                         }
                     }
                     
@@ -576,7 +578,8 @@ namespace MotionTracking
                 if (camera != null)
                 {
                     this.connected = false;
-                    Thread.CurrentThread.Join(1000);
+                    if (thread != null)
+                        thread.Join(1000);
                 }
                 return true;
             }

@@ -14,9 +14,9 @@ namespace MotionTracking
 
         public OnCameraFingerChangedDebugEventArgs(Image<Bgr, byte> imageTemp, List<Point> diodesPositionListTemp)
         {
-            imageTemp = imageTemp.Flip(FLIP.VERTICAL);
-            imageTemp = imageTemp.Flip(FLIP.HORIZONTAL);
-            this.image = imageTemp.ToBitmap();
+            using (Image<Bgr, byte> flipped = imageTemp.Flip(FLIP.VERTICAL))
+            using (Image<Bgr, byte> flippedTwice = flipped.Flip(FLIP.HORIZONTAL))
+                this.image = flippedTwice.ToBitmap();
             this.diodesPositionList = diodesPositionListTemp;
         }
 

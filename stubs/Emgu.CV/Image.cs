@@ -10,7 +10,7 @@ using Emgu.CV.Structure;
 
 namespace Emgu.CV
 {
-    public class Image<TColor, TDepth> where TColor : struct, IColor
+    public class Image<TColor, TDepth> : IDisposable where TColor : struct, IColor
     {
         private static readonly int[] DX = { 1, 1, 0, -1, -1, -1, 0, 1 };
         private static readonly int[] DY = { 0, 1, 1, 1, 0, -1, -1, -1 };
@@ -24,6 +24,11 @@ namespace Emgu.CV
             this.height = height;
             this.channels = default(TColor).Channels.Length;
             this.data = new byte[width * height * channels];
+        }
+
+        // The pixels are a managed array: nothing to release.
+        public void Dispose()
+        {
         }
 
         private Image<TColor, TDepth> Copy()

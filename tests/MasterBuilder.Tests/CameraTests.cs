@@ -88,7 +88,7 @@ namespace MasterBuilder.Tests
                 camera.InverseYAxisState = true;
                 camera.NbFramesLostDiode = 3;
                 camera.Connect();
-                camera.CameraFingerChanged += (s, e) => { lock (events) events.Add(Near(e.DiodesPositionList[0], 566, 417) ? "seen" : "other"); };
+                camera.CameraFingerChanged += (s, e) => { lock (events) events.Add(Near(e.DiodesPositionList[0], 566, 407) ? "seen" : "other"); };
                 camera.CameraFingerDebugChanged += (s, e) => { lock (events) events.Add("frame"); };
                 camera.CameraFingerLost += (s, e) => { lock (events) events.Add("lost" + e.DiodeLostId); };
                 camera.TrackInfraredDiodes();
@@ -96,6 +96,27 @@ namespace MasterBuilder.Tests
             }
             // 2 frames before the glasses count as lost, 4 followed, then lost on the 3rd blank frame.
             Assert.Equal(8, events.GetRange(0, events.IndexOf("lost1")).Count(e => e == "frame"));
+        }
+
+        [Fact]
+        public void ScatteredPixelsAreFilteredOut()
+        {
+            // Bright pixels two apart, then a diode.
+            Point noise = Frames.Diode(300, 200);
+            Point[] pixels = Enumerable.Range(0, 16).Select(i => new Point(noise.X + i % 4 * 2, noise.Y + i / 4 * 2)).ToArray();
+            string folder = Frames.Folder();
+            Frames.Add(folder, 1, Frames.Repeat(12, pixels));
+            Frames.Add(folder, Frames.Repeat(12, Frames.Diode(600, 500)));
+            List<string> events = new List<string>();
+            using (Camera camera = Connect(folder))
+            {
+                camera.CameraFingerLost += (s, e) => { lock (events) events.Add("lost" + e.DiodeLostId); };
+                camera.CameraFingerFound += (s, e) => { lock (events) events.Add("found" + e.DiodeFoundId); };
+                camera.CameraFingerChanged += (s, e) => { lock (events) events.Add("changed"); };
+                camera.TrackInfraredDiodes();
+                Assert.True(Game.Pump(() => { lock (events) return events.Contains("found1") && events.LastIndexOf("changed") > events.IndexOf("found1"); }));
+            }
+            Assert.Equal("lost1 lost2 found1", string.Join(" ", events.Where(e => e != "changed").Distinct()));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace MasterBuilder.Tests
         /// </summary>
         public static Point Diode(int x, int y)
         {
-            return new Point((int)Math.Round(x / 1.6) - 5, (int)Math.Round((768 - y) / 1.6) - 16);
+            return new Point((int)Math.Round(x / 1.6) - 5, (int)Math.Round((768 - y) / 1.6) - 20);
         }
 
         public static string Folder(params Tuple<int, Point[]>[] frames)
@@ -31,6 +31,14 @@ namespace MasterBuilder.Tests
         /// </summary>
         public static void Add(string folder, params Tuple<int, Point[]>[] frames)
         {
+            Add(folder, 10, frames);
+        }
+
+        /// <summary>
+        /// The same with spots of size pixels.
+        /// </summary>
+        public static void Add(string folder, int size, params Tuple<int, Point[]>[] frames)
+        {
             int n = Directory.GetFiles(folder).Length;
             foreach (Tuple<int, Point[]> frame in frames)
                 using (Bitmap image = new Bitmap(640, 480))
@@ -39,7 +47,7 @@ namespace MasterBuilder.Tests
                     {
                         g.Clear(Color.Black);
                         foreach (Point diode in frame.Item2)
-                            g.FillRectangle(Brushes.White, diode.X, diode.Y, 10, 10);
+                            g.FillRectangle(Brushes.White, diode.X, diode.Y, size, size);
                     }
                     for (int i = 0; i < frame.Item1; i++, n++)
                     {
