@@ -596,7 +596,7 @@ namespace Master_Builder
             double insectD = d / t2;
 
             // test if intersection point is in square
-            if (!PointInSquare((p1.X + (insectD * rx)), (p1.Y + (insectD * ry)), (p1.Z + (insectD * rz)),
+            if (insectD < 0 || !PointInSquare((p1.X + (insectD * rx)), (p1.Y + (insectD * ry)), (p1.Z + (insectD * rz)),
                 sqX, sqY, sqZ, sX, sY, sZ)) return -1;
 
             return insectD;

@@ -223,7 +223,9 @@ namespace Master_Builder
             }
 
 	    //clone the mesh to see specific items for texture and materials
+            Mesh loadedMesh = mesh;
             mesh = mesh.Clone(mesh.Options.Value, VertexFormats.Position | VertexFormats.Normal | VertexFormats.Texture1, device);
+            loadedMesh.Dispose();
 
 	    //compute normals for the mesh
 	    mesh.ComputeNormals();

@@ -794,7 +794,7 @@ namespace Master_Builder
                     }
                     float newDragX = Math.Abs(newMouse.X - secondFinger.X);
                     stretchX = (newDragX - formerDeltaX) * STRETCH_FACTOR;
-                    ts = new TimeSpan(0, 0, 0, (int)stretchX, (int)(stretchX * 1000) - (int)stretchX);
+                    ts = new TimeSpan(0, 0, 0, (int)stretchX, (int)(stretchX * 1000) - (int)stretchX * 1000);
                     if (selectSpan + ts > minSpan && selectSpan + ts < maxSpan)
                         selectSpan += ts;
                     stretchLevelX = newMouse.X;

@@ -434,6 +434,11 @@ namespace Microsoft.DirectX.Direct3D
         public void DrawSubset(int attributeID)
         {
         }
+
+        // The vertices are a managed array: nothing to release.
+        public void Dispose()
+        {
+        }
     }
 
     public sealed class Geometry

@@ -92,6 +92,8 @@ namespace MasterBuilder.Tests
             Assert.Equal(1, hit.Type);
             hit = scene.FirstInterceptedObject(new Vector3(.25f, .25f, 10), new Vector3(.25f, .25f, -10));
             Assert.Equal(0, hit.Type);
+            hit = scene.FirstInterceptedObject(new Vector3(.25f, .25f, 1), new Vector3(.25f, .25f, 10));
+            Assert.Equal(0, hit.Type);
             Assert.Equal(-1, scene.FirstInterceptedObject(new Vector3(3, 3, -10), new Vector3(3, 3, 10)).Type);
         }
 
