@@ -113,8 +113,9 @@ namespace MasterBuilder.Tests
                 game.Down(247, 678);
                 game.Up(247, 678);
                 HoldWithSecond(BUTTON_1_X, BUTTON_Y, 177, 400, 127, 400);
-                // 150 pixels more between the diodes at once: one and a half seconds more.
-                Frames.Add(Folder(), Frames.Repeat(5, Frames.Diode(BUTTON_1_X, BUTTON_Y), Frames.Diode(777, 400)), Frames.Repeat(12));
+                // Then 150 pixels more between the diodes at once: one and a half seconds more.
+                Frames.Add(Folder(), Frames.Repeat(5, Frames.Diode(BUTTON_1_X, BUTTON_Y), Frames.Diode(127, 400)),
+                    Frames.Repeat(5, Frames.Diode(BUTTON_1_X, BUTTON_Y), Frames.Diode(777, 400)), Frames.Repeat(12));
                 Assert.True(Game.Pump(() => game.Form.popup.Active));
                 Assert.True(Game.Pump(() => game.Form.popup.Text == "Selection Time :\n0.8 seconds"));
                 Assert.True(Game.Pump(() => !game.Form.popup.Active));
